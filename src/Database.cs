@@ -83,7 +83,7 @@ namespace ElleNia
             conn.Open();
             return conn;
         }
-        public static void ExecuteNonQuery(string sQuery)
+        public static void ExecuteNonQuery(string sQuery, params object[] oValues)
         {
             using (System.Data.SQLite.SQLiteConnection conn = GetConnection())
             {
@@ -92,25 +92,27 @@ namespace ElleNia
                     try
                     {
                         cmd.CommandText = "BEGIN TRANSACTION;\n" + sQuery + ";\nCOMMIT;";
+                        AddValues(cmd, oValues);
                         cmd.ExecuteNonQuery();
                     }
                     catch (Exception) { }
                 }
             }
         }
-        public static object ExecuteScalar(string sQuery)
+        public static object ExecuteScalar(string sQuery, params object[] oValues)
         {
             using (System.Data.SQLite.SQLiteConnection conn = GetConnection())
             {
                 using(System.Data.SQLite.SQLiteCommand cmd=conn.CreateCommand())
                 {
                     cmd.CommandText = sQuery;
+                    AddValues(cmd, oValues);
                     object res = cmd.ExecuteScalar();
                     return res;
                 }
             }
         }
-        public static DataTable ExecuteDataTable(string sQuery)
+        public static DataTable ExecuteDataTable(string sQuery, params object[] oValues)
         {
             using (System.Data.SQLite.SQLiteConnection conn = GetConnection())
             {
@@ -118,12 +120,20 @@ namespace ElleNia
                 {
                     DataTable gDataTable = new DataTable();
                     cmd.CommandText = sQuery;
+                    AddValues(cmd, oValues);
                     System.Data.SQLite.SQLiteDataAdapter aDA = new System.Data.SQLite.SQLiteDataAdapter(cmd);
                     aDA.Fill(gDataTable);
                     foreach (DataColumn dc in gDataTable.Columns) dc.ColumnName = ResolveName(dc.ColumnName);
                     return gDataTable;
                 }
             }
+        }
+        /// <summary>
+        /// Binds the values in order, one to each "?" of the query.
+        /// </summary>
+        private static void AddValues(System.Data.SQLite.SQLiteCommand cmd, object[] oValues)
+        {
+            foreach (object oValue in oValues) cmd.Parameters.AddWithValue(null, oValue);
         }
         public static string ResolveName(string sCode)
         {

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Collections;
 using Microsoft.WindowsCE.Forms;
+using ScreenOrientation = Microsoft.WindowsCE.Forms.ScreenOrientation;
 using System.Xml.Serialization;
 
 namespace ElleNia

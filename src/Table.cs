@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Data;
 using ElleNia.Properties;
 using Microsoft.WindowsCE.Forms;
+using ScreenOrientation = Microsoft.WindowsCE.Forms.ScreenOrientation;
 
 namespace ElleNia
 {
