@@ -86,7 +86,7 @@ namespace ElleNia
 			// Table
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(192F, 192F);
-			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
 			this.AutoScroll = true;
 			this.ClientSize = new System.Drawing.Size(Interface.WindowWidth,536);
 			this.ControlBox = false;
