@@ -71,8 +71,9 @@ namespace ElleNia
                         [RateDate] DATE DEFAULT CURRENT_DATE NULL
                         )");
 
-            // Fires only on updates of Sum, never on insert or delete. The account loses the
-            // difference: an expense changed from 100 to 150 takes 50 more from NEW.[Account].
+            // Fires on updates of Sum; inserts have their own triggers below, and a delete gives
+            // the sum back in Table. The account loses the difference: an expense changed from
+            // 100 to 150 takes 50 more from NEW.[Account].
             Database.ExecuteNonQuery(@"CREATE TRIGGER IF NOT EXISTS [ON_TBL_EXPENSE_UPDATE]
                         BEFORE UPDATE OF [SUM]  
                         ON [Expense] 
@@ -100,6 +101,33 @@ namespace ElleNia
                         BEGIN 
                             UPDATE Account SET [Sum]=[Sum]-(NEW.[Sum]-OLD.[Sum]) WHERE [ID]=NEW.[AccountFrom];
                             UPDATE Account SET [Sum]=[Sum]+(NEW.[Sum]-OLD.[Sum]) WHERE [ID]=NEW.[AccountTo];
+                        END");
+
+            // A new operation moves its whole sum: an expense leaves its account, an income
+            // reaches it, and a transfer goes from AccountFrom to AccountTo.
+            Database.ExecuteNonQuery(@"CREATE TRIGGER IF NOT EXISTS [ON_TBL_EXPENSE_INSERT]
+                        AFTER INSERT
+                        ON [Expense]
+                        FOR EACH ROW
+                        BEGIN
+                        UPDATE Account SET [Sum]=[Sum]-NEW.[Sum] WHERE [ID]=NEW.[Account];
+                        END");
+
+            Database.ExecuteNonQuery(@"CREATE TRIGGER IF NOT EXISTS [ON_TBL_PROFIT_INSERT]
+                        AFTER INSERT
+                        ON [Profit]
+                        FOR EACH ROW
+                        BEGIN
+                          UPDATE Account SET [Sum]=[Sum]+NEW.[Sum] WHERE [ID]=NEW.[Account];
+                        END");
+
+            Database.ExecuteNonQuery(@"CREATE TRIGGER IF NOT EXISTS [ON_TBL_TRANSFER_INSERT]
+                        AFTER INSERT
+                        ON [Transfer]
+                        FOR EACH ROW
+                        BEGIN
+                            UPDATE Account SET [Sum]=[Sum]-NEW.[Sum] WHERE [ID]=NEW.[AccountFrom];
+                            UPDATE Account SET [Sum]=[Sum]+NEW.[Sum] WHERE [ID]=NEW.[AccountTo];
                         END");
 
             try
