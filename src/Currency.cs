@@ -24,6 +24,9 @@ namespace ElleNia
                 System.IO.StreamReader reader = new System.IO.StreamReader(resp.GetResponseStream(), Encoding.GetEncoding(1251));
 
                 oXML.LoadXml(reader.ReadToEnd());
+                // An unclosed response keeps its connection, and after two of them the next
+                // update waits for one forever.
+                resp.Close();
 
                 if (oXML == null)
                     return;
