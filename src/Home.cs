@@ -237,7 +237,7 @@ namespace ElleNia
 			// Column 1 is the kind that Table switches on (Д income, Р expense, П transfer) and
 			// column 5 the sum; a transfer shows the account it left as its category.
 			ShowTable("Operations", "Операции", @"
-				SELECT p.ID, 'Д' AS MType, p.ExDate, c.Name AS Category, a.Name AS Account, p.Sum
+				SELECT p.ID AS ID, 'Д' AS MType, p.ExDate AS ExDate, c.Name AS Category, a.Name AS Account, p.Sum AS Sum
 				FROM Profit p LEFT JOIN ProfitCategory c ON c.ID = p.ProfitCategory LEFT JOIN Account a ON a.ID = p.Account
 				UNION ALL
 				SELECT e.ID, 'Р', e.ExDate, c.Name, a.Name, e.Sum
