@@ -26,7 +26,8 @@ namespace ElleNia.Tests
     {
         private Exception failure;
         private readonly Timer guard = new Timer();
-        private readonly DateTime deadline = DateTime.Now.AddSeconds(60);
+        private readonly System.Collections.Generic.List<Timer> waiting = new System.Collections.Generic.List<Timer>();
+        private readonly DateTime deadline = DateTime.Now.AddSeconds(20);
 
         protected UI()
         {
@@ -47,6 +48,7 @@ namespace ElleNia.Tests
         public void Dispose()
         {
             guard.Dispose();
+            foreach (Timer t in waiting) t.Dispose();
             foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.Dispose();
             Microsoft.WindowsCE.Forms.SystemSettings.ScreenOrientation = Microsoft.WindowsCE.Forms.ScreenOrientation.Angle0;
             if (failure != null) throw new Exception("in a dialog", failure);
@@ -72,6 +74,7 @@ namespace ElleNia.Tests
         private void When(Func<Form, bool> which, Action<Form> act)
         {
             Timer t = new Timer();
+            waiting.Add(t);
             t.Interval = 50;
             t.Tick += delegate
             {
@@ -158,9 +161,12 @@ namespace ElleNia.Tests
             return (DataTable)Find<DataGrid>(table, "Grid").DataSource;
         }
 
+        /// <summary>Selects just these rows, as a tap and shift-taps do.</summary>
         protected static void Select(Table table, params int[] rows)
         {
-            foreach (int row in rows) Find<DataGrid>(table, "Grid").Select(row);
+            DataGrid grid = Find<DataGrid>(table, "Grid");
+            for (int i = 0; i < Rows(table).Rows.Count; i++) grid.UnSelect(i);
+            foreach (int row in rows) grid.Select(row);
         }
 
         protected static string Scalar(string sql)
