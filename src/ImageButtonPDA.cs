@@ -7,5 +7,11 @@ namespace ElleNia
 	/// </summary>
 	public class ImageButtonPDA : PictureBox
 	{
+		public ImageButtonPDA()
+		{
+			// The images are drawn for the handheld's 192 DPI; each is fitted to the button's
+			// scaled size.
+			SizeMode = PictureBoxSizeMode.StretchImage;
+		}
 	}
 }
