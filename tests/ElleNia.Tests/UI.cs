@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -26,7 +27,7 @@ namespace ElleNia.Tests
     {
         private Exception failure;
         private readonly Timer guard = new Timer();
-        private readonly System.Collections.Generic.List<Timer> waiting = new System.Collections.Generic.List<Timer>();
+        private readonly List<Timer> waiting = new List<Timer>();
         private readonly DateTime deadline = DateTime.Now.AddSeconds(20);
 
         protected UI()
