@@ -1,8 +1,6 @@
 using System;
 using System.Data;
-using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Windows.Forms;
