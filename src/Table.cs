@@ -221,6 +221,7 @@ namespace ElleNia
 			// A DataGrid table style finds its table through MappingName, which is compared with
 			// TableName.
 			oData.TableName = Class;
+			oData.DefaultView.AllowNew = false;
 			Grid.DataSource=oData;
 		}
 

@@ -32,7 +32,7 @@ namespace ElleNia.Tests
                 When<AddAccount>(a => { Type(a, "textBox1", "Кошелек"); Pick(a, "CurrList", "Российский рубль"); Type(a, "textSum", "1000"); Menu(a, "OK"); });
                 Tap(Buttons(t)[0]);
                 Assert.Equal(new object[] { "Кошелек", "RUR", 1000.0 }, Rows(t).Rows[0].ItemArray.Skip(1));
-                Assert.Equal(2, Find<DataGrid>(t, "Grid").VisibleRowCount);
+                Assert.Equal(1, Find<DataGrid>(t, "Grid").VisibleRowCount);
                 Assert.Equal(new[] { "ID", "Название", "Валюта", "Сумма" }, Rows(t).Columns.Cast<DataColumn>().Select(c => c.ColumnName));
 
                 Select(t, 0);
@@ -241,7 +241,7 @@ namespace ElleNia.Tests
                 int width = Find<DataGrid>(t, "Grid").Width;
                 Menu(t, "Экран");
                 Assert.Equal(width * 640 / 480, Find<DataGrid>(t, "Grid").Width);
-                Assert.Equal(3, Find<DataGrid>(t, "Grid").VisibleRowCount);
+                Assert.Equal(2, Find<DataGrid>(t, "Grid").VisibleRowCount);
                 Menu(t, "Экран");
                 Assert.Equal(width, Find<DataGrid>(t, "Grid").Width);
                 Menu(t, "Отмена");
