@@ -159,7 +159,7 @@ namespace ElleNia
            
             this.Sum.Location = new System.Drawing.Point(7, 480);
             this.Sum.Name = "Sum";
-            this.Sum.Size = new System.Drawing.Size(473, 40);
+            this.Sum.Size = new System.Drawing.Size(473, 48);
             this.Sum.TextAlign = System.Drawing.ContentAlignment.TopCenter;
           
             // 

@@ -215,7 +215,13 @@ namespace ElleNia.Tests
             When<Table>(t =>
             {
                 Select(t, Row(t, "Р"));
-                When<EnterSum>(s => { Tap(Find<ImageButtonPDA>(s, "n_3")); Tap(Find<ImageButtonPDA>(s, "n_0")); Menu(s, "OK"); });
+                When<EnterSum>(s =>
+                {
+                    Tap(Find<ImageButtonPDA>(s, "n_3")); Tap(Find<ImageButtonPDA>(s, "n_0"));
+                    Label sum = Find<Label>(s, "Sum");
+                    Assert.True(sum.Height >= sum.Font.Height, sum.Height + " < " + sum.Font.Height);
+                    Menu(s, "OK");
+                });
                 When<Choose>(a =>
                 {
                     Assert.Equal("Выберите счет", a.Text);
