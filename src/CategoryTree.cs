@@ -215,14 +215,16 @@ namespace ElleNia
             // 
             AutoScaleDimensions = new SizeF(192F, 192F);
             AutoScaleMode = AutoScaleMode.Dpi;
-            AutoScroll = true;
-            ClientSize = new Size(480, 536);
+            AutoScroll = false;
+            // Location and Menu come before ClientSize: set after it, Mono shortens the client area
+            // of a form without a control box.
+            Location = new Point(0, 52);
+            Menu = mainMenu1;
+            ClientSize = new Size(Interface.WindowWidth, 536);
             ControlBox = false;
             Controls.Add(button1);
             Controls.Add(NodeName);
             Controls.Add(CTree);
-            Location = new Point(0, 52);
-            Menu = mainMenu1;
             Name = "CategoryTree";
             Text = "Статьи расходов";
             Load += new EventHandler(CategoryTree_Load);

@@ -87,12 +87,14 @@ namespace ElleNia
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(192F, 192F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
-			this.AutoScroll = true;
+			this.AutoScroll = false;
+			// Location and Menu come before ClientSize: set after it, Mono shortens the client area
+			// of a form without a control box.
+			this.Location = new System.Drawing.Point(0, 52);
+			this.Menu = this.mainMenu1;
 			this.ClientSize = new System.Drawing.Size(Interface.WindowWidth,536);
 			this.ControlBox = false;
 			this.Controls.Add(this.Grid);
-			this.Location = new System.Drawing.Point(0, 52);
-			this.Menu = this.mainMenu1;
 			this.Name = "Table";
 			this.Text = "Table";
 			this.Load += new System.EventHandler(this.Table_Load);

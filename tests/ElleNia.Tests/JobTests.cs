@@ -29,6 +29,7 @@ namespace ElleNia.Tests
             When<Table>(t =>
             {
                 Assert.Equal("Счета", t.Text);
+                Assert.True(Buttons(t)[0].Top >= 0, "the empty list scrolled its buttons out of view");
                 When<AddAccount>(a => { Type(a, "textBox1", "Кошелек"); Pick(a, "CurrList", "Российский рубль"); Type(a, "textSum", "1000"); Menu(a, "OK"); });
                 Tap(Buttons(t)[0]);
                 Assert.Equal(new object[] { "Кошелек", "RUR", 1000.0 }, Rows(t).Rows[0].ItemArray.Skip(1));
@@ -256,9 +257,11 @@ namespace ElleNia.Tests
             When<CategoryTree>(c =>
             {
                 int width = Find<TreeView>(c, "CTree").Width;
+                Assert.True(Buttons(c)[0].Top >= 0, "the tree scrolled the buttons out of view");
                 Menu(c, "Экран");
                 TreeView tree = Find<TreeView>(c, "CTree");
                 Assert.Equal(width * 640 / 480, tree.Width);
+                Assert.Equal(320, c.ClientSize.Width);
                 Assert.Equal(new[] { "Еда", "Кафе", "Новая категория" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
                 Menu(c, "Отмена");
             });
