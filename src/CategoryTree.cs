@@ -206,7 +206,7 @@ namespace ElleNia
             button1.BackColor = Color.Transparent;
             button1.Location = new Point(404, 60);
             button1.Name = "button1";
-            button1.Size = new Size(72, 40);
+            button1.Size = new Size(72, 44);
             button1.TabIndex = 14;
             button1.Text = "OK";
             button1.Click += new EventHandler(button1_Click);
