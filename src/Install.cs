@@ -132,9 +132,9 @@ namespace ElleNia
 
             try
             {
-                // The fixed ID 1 matches the default of Account.Currency. REPLACE rewrites the
-                // whole row on every run, so Main goes back to its default of 0.
-                Database.ExecuteNonQuery("INSERT OR REPLACE INTO Currency(ID,Code,Name) VALUES (1,'RUR', 'Российский рубль')");
+                // The fixed ID 1 matches the default of Account.Currency. IGNORE keeps a stored
+                // row as the user left it, Main included; only a missing row is added again.
+                Database.ExecuteNonQuery("INSERT OR IGNORE INTO Currency(ID,Code,Name) VALUES (1,'RUR', 'Российский рубль')");
             }
             catch { }
             try

@@ -224,10 +224,11 @@ namespace ElleNia.Tests
         {
             Start().Dispose();
             Accounts();
-            Database.ExecuteNonQuery("DROP TRIGGER ON_TBL_EXPENSE_INSERT");
+            Database.ExecuteNonQuery("DROP TRIGGER ON_TBL_EXPENSE_INSERT; UPDATE Currency SET Code='RUB', Main=1 WHERE ID=1");
             Start();
             Assert.Equal("6", Scalar("SELECT COUNT(*) FROM sqlite_master WHERE type='trigger'"));
             Assert.Equal("2", Scalar("SELECT COUNT(*) FROM Account"));
+            Assert.Equal("RUB 1", Scalar("SELECT Code || ' ' || Main FROM Currency"));
         }
     }
 }
