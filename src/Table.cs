@@ -254,7 +254,7 @@ namespace ElleNia
 				else EditorClass=this.Class;
 				using (EditorForm oWnd = Interface.GetInstance(EditorClass))
 				{
-					oWnd.Class = Class;
+					oWnd.Class = EditorClass;
 					oWnd.ID = Convert.ToInt32(((DataRow)oSelected[0])[0]);
 					oWnd.ShowDialog();
 				}
