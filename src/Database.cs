@@ -89,13 +89,11 @@ namespace ElleNia
             {
                 using (System.Data.SQLite.SQLiteCommand cmd = conn.CreateCommand())
                 {
-                    try
-                    {
-                        cmd.CommandText = "BEGIN TRANSACTION;\n" + sQuery + ";\nCOMMIT;";
-                        AddValues(cmd, oValues);
-                        cmd.ExecuteNonQuery();
-                    }
-                    catch (Exception) { }
+                    // A failure reaches the caller, and closing the connection rolls back the
+                    // open transaction, so nothing of the statements is kept.
+                    cmd.CommandText = "BEGIN TRANSACTION;\n" + sQuery + ";\nCOMMIT;";
+                    AddValues(cmd, oValues);
+                    cmd.ExecuteNonQuery();
                 }
             }
         }

@@ -32,6 +32,8 @@ namespace ElleNia.Tests
                 Assert.True(Buttons(t)[0].Top >= 0, "the empty list scrolled its buttons out of view");
                 When<AddAccount>(a => { Type(a, "textBox1", "Кошелек"); Pick(a, "CurrList", "Российский рубль"); Type(a, "textSum", "1000"); Menu(a, "OK"); });
                 Tap(Buttons(t)[0]);
+                When<AddAccount>(a => { Type(a, "textBox1", "Кошелек"); Pick(a, "CurrList", "Российский рубль"); Type(a, "textSum", "5"); Assert.ThrowsAny<Exception>(() => Menu(a, "OK")); Menu(a, "Отмена"); });
+                Tap(Buttons(t)[0]);
                 Assert.Equal(new object[] { "Кошелек", "RUR", 1000.0 }, Rows(t).Rows[0].ItemArray.Skip(1));
                 Assert.Equal(1, Find<DataGrid>(t, "Grid").VisibleRowCount);
                 Assert.Equal(new[] { "ID", "Название", "Валюта", "Сумма" }, Rows(t).Columns.Cast<DataColumn>().Select(c => c.ColumnName));
