@@ -228,7 +228,7 @@ namespace ElleNia.Tests
                 When<Choose>(a =>
                 {
                     Assert.Equal("Выберите счет", a.Text);
-                    Pick(a, "List", "Кошелек");
+                    Pick(a, "List", "Карта");
                     When<Choose>(c => { Pick(c, "List", "Кафе"); Menu(c, "OK"); });
                     Menu(a, "OK");
                 });
@@ -236,8 +236,8 @@ namespace ElleNia.Tests
                 Menu(t, "Отмена");
             });
             Click(home, "btnOperations");
-            Assert.Equal("70.0 Еда, 30.0 Кафе", Scalar("SELECT group_concat(e.Sum || ' ' || c.Name, ', ') FROM Expense e JOIN Category c ON c.ID = e.Category WHERE e.Account = 1"));
-            Assert.Equal("750", Balance("Кошелек"));
+            Assert.Equal("70.0 Еда 1, 30.0 Кафе 2", Scalar("SELECT group_concat(e.Sum || ' ' || c.Name || ' ' || e.Account, ', ') FROM Expense e JOIN Category c ON c.ID = e.Category"));
+            Assert.Equal("780 170", Balance("Кошелек") + " " + Balance("Карта"));
         }
 
         [Fact]
