@@ -56,10 +56,10 @@ namespace ElleNia
 			{
 				try
 				{
-					// This parse only validates and its result is discarded. Dots become commas
-					// because the parse follows the current culture, which must then use a comma
-					// as the decimal separator.
-					Convert.ToDecimal(ratenum.Text.Replace('.',','));
+					// This parse only validates: a rate that is no number, or not above zero, is
+					// refused. Dots become commas because the parse follows the current culture,
+					// which must then use a comma as the decimal separator.
+					if (Convert.ToDecimal(ratenum.Text.Replace('.',',')) <= 0) throw new FormatException();
 				}
 				catch
 				{
