@@ -56,6 +56,8 @@ namespace ElleNia
             {
                 if (CTree.SelectedNode == null)
                     MessageBox.Show("Нет выделенного узла в дереве.", "Ошибка");
+                else if (CTree.SelectedNode.Parent != null && CTree.SelectedNode.Parent.Tag.ToString() == "0")
+                    MessageBox.Show("Сначала сохраните родительскую категорию.", "Ошибка");
                 else
                 {
                     // Tag "0" marks a node that has no row yet. Saving it inserts a row and
@@ -69,8 +71,8 @@ namespace ElleNia
                         }
                         else
                         {
-                            // The parent's ID comes from its tag. A child of an unsaved node
-                            // therefore gets Parent 0 and loads as a root next time.
+                            // The parent's ID comes from its tag; a child of an unsaved node
+                            // was refused above, as it would get Parent 0 and load as a root.
                             result = Database.ExecuteScalar(string.Format("INSERT INTO Category (Name,Parent) VALUES ('{0}',{1}); SELECT last_insert_rowid()", NodeName.Text.Replace("'", "''"), CTree.SelectedNode.Parent.Tag)).ToString();
                         }
                         CTree.SelectedNode.Tag = result;
