@@ -77,8 +77,8 @@ namespace ElleNia
                         }
                         CTree.SelectedNode.Tag = result;
                         // Only a saved top-level placeholder spawns a new one, so one empty root
-                        // stays at the end of the list.
-                        if (CTree.SelectedNode.Parent == null)
+                        // stays at the end of the list; a root from the add button is red.
+                        if (CTree.SelectedNode.Parent == null && CTree.SelectedNode.BackColor != Color.Red)
                             AddEmpty();
                     }
                     else
