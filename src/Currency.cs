@@ -20,10 +20,9 @@ namespace ElleNia
                 System.Net.WebResponse resp = request.GetResponse();
 
                 // The rates feed is decoded with Windows-1251, so Cyrillic currency names are read
-                // correctly.
-                System.IO.StreamReader reader = new System.IO.StreamReader(resp.GetResponseStream(), Encoding.GetEncoding(1251));
-
-                oXML.LoadXml(reader.ReadToEnd());
+                // correctly. The reader closes the response's stream even when the XML is bad.
+                using (System.IO.StreamReader reader = new System.IO.StreamReader(resp.GetResponseStream(), Encoding.GetEncoding(1251)))
+                    oXML.LoadXml(reader.ReadToEnd());
                 // An unclosed response keeps its connection, and after two of them the next
                 // update waits for one forever.
                 resp.Close();
