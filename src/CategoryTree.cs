@@ -151,8 +151,10 @@ namespace ElleNia
         private void pictureBox5_Click(object sender, EventArgs e) //повернуть
         {
             // The screen is rebuilt from scratch at the new orientation and reloaded from the
-            // database. Unsaved nodes and typed text do not survive.
-            Controls.Clear();
+            // database. Unsaved nodes and typed text do not survive; the old controls and menu
+            // are disposed.
+            while (Controls.Count > 0) Controls[0].Dispose();
+            mainMenu1.Dispose();
             SystemSettings.ScreenOrientation = SystemSettings.ScreenOrientation == Microsoft.WindowsCE.Forms.ScreenOrientation.Angle90 ? Microsoft.WindowsCE.Forms.ScreenOrientation.Angle0 : Microsoft.WindowsCE.Forms.ScreenOrientation.Angle90;
             InitializeComponent();
             CategoryTree_Load(new object(), new EventArgs());

@@ -331,8 +331,10 @@ namespace ElleNia
 		private void pictureBox5_Click(object sender, System.EventArgs e)
 		{
 			// The controls are rebuilt from scratch, so sizes taken from Interface.WindowWidth
-			// follow the new orientation. The grid is then reloaded through Table_Load.
-			this.Controls.Clear();
+			// follow the new orientation; the old controls and menu are disposed. The grid is
+			// then reloaded through Table_Load.
+			while (this.Controls.Count > 0) this.Controls[0].Dispose();
+			this.mainMenu1.Dispose();
 			SystemSettings.ScreenOrientation = (SystemSettings.ScreenOrientation == ScreenOrientation.Angle90) ? ScreenOrientation.Angle0 : ScreenOrientation.Angle90;
 			InitializeComponent();
 			Table_Load(new object(),new EventArgs());
