@@ -76,6 +76,7 @@ namespace ElleNia
         {
             RegistryKey german = Registry.LocalMachine.OpenSubKey("KPKMoney");
             string sPath = german == null ? "" : german.GetValue("InstallDir").ToString();
+            if (german != null) german.Close();
             System.Data.SQLite.SQLiteConnection conn = new System.Data.SQLite.SQLiteConnection();
             // With no registry key the path is empty and the file sits at the root. New=True
             // creates the file when it is missing.
