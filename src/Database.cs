@@ -74,9 +74,9 @@ namespace ElleNia
         }
         public static System.Data.SQLite.SQLiteConnection GetConnection()
         {
-            RegistryKey german = Registry.LocalMachine.OpenSubKey("KPKMoney");
-            string sPath = german == null ? "" : german.GetValue("InstallDir").ToString();
-            if (german != null) german.Close();
+            RegistryKey key = Registry.LocalMachine.OpenSubKey("KPKMoney");
+            string sPath = key == null ? "" : key.GetValue("InstallDir").ToString();
+            if (key != null) key.Close();
             System.Data.SQLite.SQLiteConnection conn = new System.Data.SQLite.SQLiteConnection();
             // With no registry key the path is empty and the file sits at the root. New=True
             // creates the file when it is missing.
@@ -106,8 +106,7 @@ namespace ElleNia
                 {
                     cmd.CommandText = sQuery;
                     AddValues(cmd, oValues);
-                    object res = cmd.ExecuteScalar();
-                    return res;
+                    return cmd.ExecuteScalar();
                 }
             }
         }
