@@ -112,7 +112,7 @@ namespace ElleNia
                 BuildRecursive(node.Nodes);
             }
         }
-        private void pictureBox1_Click_1(object sender, EventArgs e) //добавить категорию
+        private void addButton_Click(object sender, EventArgs e) //добавить категорию
         {
             TreeNode node = new TreeNode("Новая категория");
             // Stored as an int, but Tag.ToString() still gives "0", so the save handler treats it
@@ -132,23 +132,23 @@ namespace ElleNia
             NodeName.SelectAll();
             NodeName.Focus();
         }
-        private void pictureBox4_Click_1(object sender, EventArgs e) //отмена
+        private void menuCancel_Click(object sender, EventArgs e) //отмена
         {
             Close();
         }
-        private void pictureBox3_Click(object sender, EventArgs e) //удалить
+        private void deleteButton_Click(object sender, EventArgs e) //удалить
         {
             if (CTree.SelectedNode == null)
                 MessageBox.Show("Нет выделенного узла в дереве.", "Ошибка");
             else
             {
-                Database.ExecuteNonQuery("DELETE FROM Category WHERE ID=" + ((TreeNode)CTree.SelectedNode).Tag);
+                Database.ExecuteNonQuery("DELETE FROM Category WHERE ID=" + CTree.SelectedNode.Tag);
                 CTree.SelectedNode.Remove();
                 Database.RebuildExpenseCategory();
             }
         }
 
-        private void pictureBox5_Click(object sender, EventArgs e) //повернуть
+        private void menuScreen_Click(object sender, EventArgs e) //повернуть
         {
             // The screen is rebuilt from scratch at the new orientation and reloaded from the
             // database. Unsaved nodes and typed text do not survive; the old controls and menu
@@ -178,16 +178,16 @@ namespace ElleNia
             SuspendLayout();
             MenuItem menuScreen = new MenuItem();
             menuScreen.Text = "Экран";
-            menuScreen.Click += new EventHandler(pictureBox5_Click);
+            menuScreen.Click += new EventHandler(menuScreen_Click);
             mainMenu1.MenuItems.Add(menuScreen);
             MenuItem menuCancel = new MenuItem();
             menuCancel.Text = "Отмена";
-            menuCancel.Click += new EventHandler(pictureBox4_Click_1);
+            menuCancel.Click += new EventHandler(menuCancel_Click);
             mainMenu1.MenuItems.Add(menuCancel);
             ImageButtonPDA addButton = Interface.AddButton(this, Interface.IsNonVGA ? Properties.Resources.add : Properties.Resources.add_vga, 48, 48, 5, 6);
-            addButton.Click += new EventHandler(pictureBox1_Click_1);
+            addButton.Click += new EventHandler(addButton_Click);
             ImageButtonPDA deleteButton = Interface.AddButton(this, Interface.IsNonVGA ? Properties.Resources.delete : Properties.Resources.delete_vga, 48, 48, 66, 6);
-            deleteButton.Click += new EventHandler(pictureBox3_Click);
+            deleteButton.Click += new EventHandler(deleteButton_Click);
             // 
             // CTree
             // 

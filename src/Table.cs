@@ -39,21 +39,20 @@ namespace ElleNia
 
 		private void InitializeComponent()
 		{
-			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Table));
 			this.mainMenu1 = new System.Windows.Forms.MainMenu();
 			this.Grid = new System.Windows.Forms.DataGrid();
 			this.SuspendLayout();
 			// 
 			// mainMenu1
 			// 
-			System.Windows.Forms.MenuItem pictureBox5 = new System.Windows.Forms.MenuItem();
-			pictureBox5.Text = "Экран";
-			pictureBox5.Click += new System.EventHandler(this.pictureBox5_Click);
-			this.mainMenu1.MenuItems.Add(pictureBox5);
-			System.Windows.Forms.MenuItem pictureBox4 = new System.Windows.Forms.MenuItem();
-			pictureBox4.Text = "Отмена";
-			pictureBox4.Click += new System.EventHandler(this.pictureBox4_Click);
-			this.mainMenu1.MenuItems.Add(pictureBox4);
+			System.Windows.Forms.MenuItem menuScreen = new System.Windows.Forms.MenuItem();
+			menuScreen.Text = "Экран";
+			menuScreen.Click += new System.EventHandler(this.menuScreen_Click);
+			this.mainMenu1.MenuItems.Add(menuScreen);
+			System.Windows.Forms.MenuItem menuCancel = new System.Windows.Forms.MenuItem();
+			menuCancel.Text = "Отмена";
+			menuCancel.Click += new System.EventHandler(this.menuCancel_Click);
+			this.mainMenu1.MenuItems.Add(menuCancel);
 			// 
 			// Grid
 			// 
@@ -63,20 +62,20 @@ namespace ElleNia
 			this.Grid.Size = new System.Drawing.Size(Interface.WindowWidth,Interface.WindowHeight-165);
 			this.Grid.TabIndex = 0;
 			// 
-			// pictureBox1
+			// addButton
 			// 
-			ImageButtonPDA pictureBox1 = Interface.AddButton(this, Interface.IsNonVGA ? Resources.add : Resources.add_vga, 48, 48, 5, 6);
-			pictureBox1.Click += new System.EventHandler(this.pictureBox1_Click);
+			ImageButtonPDA addButton = Interface.AddButton(this, Interface.IsNonVGA ? Resources.add : Resources.add_vga, 48, 48, 5, 6);
+			addButton.Click += new System.EventHandler(this.addButton_Click);
 			// 
-			// pictureBox2
+			// editButton
 			// 
-			ImageButtonPDA pictureBox2 = Interface.AddButton(this, Interface.IsNonVGA ? Resources.edit : Resources.edit_vga, 48, 48, 66, 6);
-			pictureBox2.Click += new System.EventHandler(this.pictureBox2_Click);
+			ImageButtonPDA editButton = Interface.AddButton(this, Interface.IsNonVGA ? Resources.edit : Resources.edit_vga, 48, 48, 66, 6);
+			editButton.Click += new System.EventHandler(this.editButton_Click);
 			// 
-			// pictureBox3
+			// deleteButton
 			// 
-			ImageButtonPDA pictureBox3 = Interface.AddButton(this, Interface.IsNonVGA ? Resources.delete : Resources.delete_vga, 48, 48, 137, 6);
-			pictureBox3.Click += new System.EventHandler(this.pictureBox3_Click);
+			ImageButtonPDA deleteButton = Interface.AddButton(this, Interface.IsNonVGA ? Resources.delete : Resources.delete_vga, 48, 48, 137, 6);
+			deleteButton.Click += new System.EventHandler(this.deleteButton_Click);
 			// 
 			// oBranch
 			// 
@@ -179,13 +178,13 @@ namespace ElleNia
 				}
 
 				// И делаем этот сплит
-				string SQL=@"
+				string sql=@"
                         UPDATE Expense SET Sum = Sum - {2} WHERE ID={3};
                         INSERT INTO Expense (Category,Account,Sum) VALUES({0},{1},{2})";
 				// The new sum is moved out of the selected expense (column 0 is its ID), so the
 				// total spent stays the same. For example, 100 split with 30 leaves 70 on the old
 				// record and 30 on the new one.
-				Database.ExecuteNonQuery(string.Format(SQL,Category,Account,Sum,((DataRow)oSelected[0])[0]));
+				Database.ExecuteNonQuery(string.Format(sql,Category,Account,Sum,((DataRow)oSelected[0])[0]));
 				
 				// Обновляем список
 				GC.Collect();
@@ -194,7 +193,7 @@ namespace ElleNia
 			}
 		}
 
-		private void pictureBox1_Click(object sender, System.EventArgs e)
+		private void addButton_Click(object sender, System.EventArgs e)
 		{
 			if (Class == "Operations")
 			{
@@ -227,7 +226,7 @@ namespace ElleNia
 			Grid.DataSource=oData;
 		}
 
-		private void pictureBox2_Click(object sender, System.EventArgs e)
+		private void editButton_Click(object sender, System.EventArgs e)
 		{
             ArrayList oSelected = GetSelected();
 			if (oSelected.Count != 1)
@@ -277,7 +276,7 @@ namespace ElleNia
 			return oReturn;
 		}
 
-		private void pictureBox3_Click(object sender, System.EventArgs e)
+		private void deleteButton_Click(object sender, System.EventArgs e)
 		{
 			ArrayList oSelected = GetSelected();
 			if (oSelected.Count == 0)
@@ -323,12 +322,12 @@ namespace ElleNia
 			}
 		}
 
-		private void pictureBox4_Click(object sender, System.EventArgs e)
+		private void menuCancel_Click(object sender, System.EventArgs e)
 		{
 			this.Close();
 		}
 
-		private void pictureBox5_Click(object sender, System.EventArgs e)
+		private void menuScreen_Click(object sender, System.EventArgs e)
 		{
 			// The controls are rebuilt from scratch, so sizes taken from Interface.WindowWidth
 			// follow the new orientation; the old controls and menu are disposed. The grid is
