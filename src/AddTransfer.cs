@@ -59,12 +59,12 @@ namespace ElleNia
 			// menuItem1
 			// 
 			this.menuItem1.Text = "OK";
-			this.menuItem1.Click += new System.EventHandler(this.button1_Click);
+			this.menuItem1.Click += new System.EventHandler(this.menuItem1_Click);
 			// 
 			// menuItem2
 			// 
 			this.menuItem2.Text = "Отмена";
-			this.menuItem2.Click += new System.EventHandler(this.button2_Click);
+			this.menuItem2.Click += new System.EventHandler(this.menuItem2_Click);
 			// 
 			// ExDate
 			// 
@@ -184,7 +184,7 @@ namespace ElleNia
 			}
 		}
 
-		private void button1_Click(object sender, System.EventArgs e)
+		private void menuItem1_Click(object sender, System.EventArgs e)
 		{
 			decimal sum;
 			if (accFromCombo.SelectedItem == null || accToCombo.SelectedItem == null)
@@ -205,7 +205,7 @@ namespace ElleNia
 			}
 		}
 
-		private void button2_Click(object sender, System.EventArgs e)
+		private void menuItem2_Click(object sender, System.EventArgs e)
 		{
 			this.Close();
 		}
