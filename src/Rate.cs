@@ -78,16 +78,16 @@ namespace ElleNia
 			
 				if (ID==0)
 				{
-					string sqll = "INSERT INTO Rate (Currency,Nominal,Rate,RateDate) VALUES ({0},{1},{2},'{3}')";
+					string sql = "INSERT INTO Rate (Currency,Nominal,Rate,RateDate) VALUES ({0},{1},{2},'{3}')";
 					// The stored number turns commas back into dots, e.g. "1,5" is written as 1.5.
 					// The date is written as yyyy-MM-dd text.
-					Database.ExecuteNonQuery(string.Format(sqll, ((ComboItem)CurrList.SelectedItem).Value, nom,
+					Database.ExecuteNonQuery(string.Format(sql, ((ComboItem)CurrList.SelectedItem).Value, nom,
 						ratenum.Text.Replace(',','.') , dtRate.Value.ToString("yyyy-MM-dd")));
 				}
 				else
 				{
-					string sqll="UPDATE Rate SET  Currency = {0}, Nominal={1}, Rate={2}, RateDate='{3}' WHERE ID={4}";
-					Database.ExecuteNonQuery(string.Format(sqll, ((ComboItem)CurrList.SelectedItem).Value, nom, 
+					string sql="UPDATE Rate SET  Currency = {0}, Nominal={1}, Rate={2}, RateDate='{3}' WHERE ID={4}";
+					Database.ExecuteNonQuery(string.Format(sql, ((ComboItem)CurrList.SelectedItem).Value, nom, 
 						ratenum.Text.Replace(',','.'), dtRate.Value.ToString("yyyy-MM-dd"), ID));
 				}
 				Close();
