@@ -26,7 +26,6 @@ namespace ElleNia
 
 		private void InitializeComponent()
 		{
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(EnterSum));
             this.Sum = new System.Windows.Forms.Label();
             this.SuspendLayout();
             // 
@@ -51,7 +50,7 @@ namespace ElleNia
             ImageButtonPDA _1 = Interface.AddButton(this, Resources._1,120, 120,28,0);
             // Attach event handler to it:
             _1.Click += new EventHandler(Button_Click);
-            //BooleanButton Name is used to distinguish between BooleanButtons from same events:
+            //Its Name tells the buttons apart in a shared handler:
             _1.Name = "n_1";
             //
             //_2
@@ -60,7 +59,7 @@ namespace ElleNia
             ImageButtonPDA _2 = Interface.AddButton(this, Resources._2, 120, 120, 184, 0);
             // Attach event handler to it:
             _2.Click += new EventHandler(Button_Click);
-            //BooleanButton Name is used to distinguish between BooleanButtons from same events:
+            //Its Name tells the buttons apart in a shared handler:
             _2.Name = "n_2";
             //
             //_3
@@ -69,7 +68,7 @@ namespace ElleNia
             ImageButtonPDA _3 = Interface.AddButton(this, Resources._3, 120, 120, 330, 0);
             // Attach event handler to it:
             _3.Click += new EventHandler(Button_Click);
-            //BooleanButton Name is used to distinguish between BooleanButtons from same events:
+            //Its Name tells the buttons apart in a shared handler:
             _3.Name = "n_3";
             //
             //_4
@@ -78,7 +77,7 @@ namespace ElleNia
             ImageButtonPDA _4 = Interface.AddButton(this, Resources._4, 120, 120, 28,120);
             // Attach event handler to it:
             _4.Click += new EventHandler(Button_Click);
-            //BooleanButton Name is used to distinguish between BooleanButtons from same events:
+            //Its Name tells the buttons apart in a shared handler:
             _4.Name = "n_4";
             //
             //_5
@@ -87,7 +86,7 @@ namespace ElleNia
             ImageButtonPDA _5 = Interface.AddButton(this, Resources._5, 120, 120, 184, 120);
             // Attach event handler to it:
             _5.Click += new EventHandler(Button_Click);
-            //BooleanButton Name is used to distinguish between BooleanButtons from same events:
+            //Its Name tells the buttons apart in a shared handler:
             _5.Name = "n_5";
             //
             //_6
@@ -95,7 +94,7 @@ namespace ElleNia
             ImageButtonPDA _6 = Interface.AddButton(this, Resources._6, 120, 120, 330, 120);
             // Attach event handler to it:
             _6.Click += new EventHandler(Button_Click);
-            //BooleanButton Name is used to distinguish between BooleanButtons from same events:
+            //Its Name tells the buttons apart in a shared handler:
             _6.Name = "n_6";
             //
             //_7
@@ -104,7 +103,7 @@ namespace ElleNia
             ImageButtonPDA _7 = Interface.AddButton(this, Resources._7, 120, 120, 28,240);
             // Attach event handler to it:
             _7.Click += new EventHandler(Button_Click);
-            //BooleanButton Name is used to distinguish between BooleanButtons from same events:
+            //Its Name tells the buttons apart in a shared handler:
             _7.Name = "n_7";
             //
             //_8
@@ -113,7 +112,7 @@ namespace ElleNia
             ImageButtonPDA _8 = Interface.AddButton(this, Resources._8, 120, 120, 184, 240);
             // Attach event handler to it:
             _8.Click += new EventHandler(Button_Click);
-            //BooleanButton Name is used to distinguish between BooleanButtons from same events:
+            //Its Name tells the buttons apart in a shared handler:
             _8.Name = "n_8";
             //
             //_9
@@ -122,7 +121,7 @@ namespace ElleNia
             ImageButtonPDA _9 = Interface.AddButton(this, Resources._9, 120, 120, 330, 240);
             // Attach event handler to it:
             _9.Click += new EventHandler(Button_Click);
-            //BooleanButton Name is used to distinguish between BooleanButtons from same events:
+            //Its Name tells the buttons apart in a shared handler:
             _9.Name = "n_9";
 
             //
@@ -132,7 +131,7 @@ namespace ElleNia
             ImageButtonPDA dot = Interface.AddButton(this, Resources.dot, 120, 120, 28, 360);
             // Attach event handler to it:
             dot.Click += new EventHandler(Button_Click);
-            //BooleanButton Name is used to distinguish between BooleanButtons from same events:
+            //Its Name tells the buttons apart in a shared handler:
             dot.Name = "n_dot";
             //
             //_0
@@ -141,7 +140,7 @@ namespace ElleNia
             ImageButtonPDA _0 = Interface.AddButton(this, Resources._0, 120, 120, 184, 360);
             // Attach event handler to it:
             _0.Click += new EventHandler(Button_Click);
-            //BooleanButton Name is used to distinguish between BooleanButtons from same events:
+            //Its Name tells the buttons apart in a shared handler:
             _0.Name = "n_0";
 
             // back
@@ -149,8 +148,8 @@ namespace ElleNia
 
             ImageButtonPDA back = Interface.AddButton(this, Resources.back, 120, 120, 330, 360);
             // Attach event handler to it:
-            back.Click += new EventHandler(this.pictureBox12_Click);
-            //BooleanButton Name is used to distinguish between BooleanButtons from same events:
+            back.Click += new EventHandler(this.back_Click);
+            //Its Name tells the buttons apart in a shared handler:
             back.Name = "n_back";
             // 
             // Sum
@@ -213,10 +212,10 @@ namespace ElleNia
 
 		private void Button_Click(object sender, EventArgs e)
 		{
-			ImageButtonPDA BooleanButton = (ImageButtonPDA) sender;
+			ImageButtonPDA button = (ImageButtonPDA) sender;
 
             // The text after '_' is the key: "n_7" gives "7", "n_dot" gives "dot", shown as ".".
-            string buttonName = BooleanButton.Name.Split('_')[1];
+            string buttonName = button.Name.Split('_')[1];
             buttonName = buttonName == "dot" ? "." : buttonName;
 			if (
                 (buttonName == ".") && 
@@ -231,7 +230,7 @@ namespace ElleNia
             Sum.Text += buttonName;
 		}
 
-        private void pictureBox12_Click(object sender, EventArgs e)
+        private void back_Click(object sender, EventArgs e)
         {
             // The empty check keeps Substring from getting a negative length.
             if (Sum.Text != string.Empty)
